@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
+using System.Xml;
 using System.Runtime.InteropServices;       // for calling external DLLs
 using System.Diagnostics;                   // For Debug Assert
 
@@ -684,6 +686,128 @@ namespace EVTARIX.obvoDex.EVM
             checkBox_ADC_EnRefVol.MouseEnter += new EventHandler(Control_MouseEnter);
             checkBox_ADC_EnRefVol.MouseLeave += new EventHandler(Control_MouseLeave);
 
+        }
+
+        // Set while UpdateControls moves the controls, so that AControlFiredSomething leaves the
+        // grid alone: a read from the chip is never written back.
+        private bool UpdatingControls = false;
+
+        // The control map's entries of one register, or of one control
+        private XmlNodeList ControlMapEntries(byte register)
+        {
+            return ControlsMapXML.SelectNodes("/ControlMap/Control[@Register='0x" + register.ToString("X2") + "']");
+        }
+
+        private XmlElement ControlMapEntry(object control)
+        {
+            return (XmlElement)ControlsMapXML.SelectSingleNode("/ControlMap/Control[@Name='" + ((Control)control).Name + "']");
+        }
+
+        private Control ControlOf(XmlElement entry)
+        {
+            return this.Controls.Find(entry.GetAttribute("Name"), true)[0];
+        }
+
+        /// <summary>
+        /// Puts the control's state (a check box's 1/0, a list's SelectedIndex) into its bits of
+        /// the grid's register. The grid's Notify then writes it when auto-write is on.
+        /// </summary>
+        private void AControlFiredSomething(object sender, EventArgs e)
+        {
+            if (UpdatingControls)
+                return;
+
+            XmlElement entry = ControlMapEntry(sender);
+            byte register = Convert.ToByte(entry.GetAttribute("Register"), 16);
+            int firstBit = int.Parse(entry.GetAttribute("Bit"));
+            int mask = ((1 << int.Parse(entry.GetAttribute("Width"))) - 1) << firstBit;
+
+            int field;
+            if (sender is CheckBox)
+                field = ((CheckBox)sender).Checked ? 1 : 0;
+            else
+                field = ((ComboBox)sender).SelectedIndex;
+
+            int value = (registers.GetRegValue(register, false) & ~mask) | ((field << firstBit) & mask);
+            registers.SetRegValue(register, (byte)value, Editor.Code);
+        }
+
+        /// <summary>
+        /// Sets every control mapped to the register from its value.
+        /// </summary>
+        private void UpdateControls(byte register, byte value)
+        {
+            UpdatingControls = true;
+
+            foreach (XmlElement entry in ControlMapEntries(register))
+            {
+                int field = (value >> int.Parse(entry.GetAttribute("Bit"))) & ((1 << int.Parse(entry.GetAttribute("Width"))) - 1);
+
+                Control control = ControlOf(entry);
+                if (control is CheckBox)
+                    ((CheckBox)control).Checked = (field == 1);
+                else
+                    ((ComboBox)control).SelectedIndex = field;
+            }
+
+            UpdatingControls = false;
+        }
+
+        /// <summary>
+        /// Highlights (on) or restores the control whose bits hold this bit of the register.
+        /// </summary>
+        private void HighLightControl(byte register, byte bit, bool on)
+        {
+            foreach (XmlElement entry in ControlMapEntries(register))
+            {
+                int firstBit = int.Parse(entry.GetAttribute("Bit"));
+                if (bit >= firstBit && bit < firstBit + int.Parse(entry.GetAttribute("Width")))
+                {
+                    Control control = ControlOf(entry);
+                    if (on)
+                        control.BackColor = ColorControlHighLight;
+                    else if (control is ComboBox)
+                        control.BackColor = ComboBoxSavedBackColor;
+                    else
+                        control.BackColor = Color.Empty;
+                }
+            }
+        }
+
+        // The mouse over a mapped control highlights its bits in the grid
+        private void Control_MouseEnter(object sender, EventArgs e)
+        {
+            HighLightBitsOfControl(sender, true);
+        }
+
+        private void Control_MouseLeave(object sender, EventArgs e)
+        {
+            HighLightBitsOfControl(sender, false);
+        }
+
+        private void HighLightBitsOfControl(object sender, bool on)
+        {
+            XmlElement entry = ControlMapEntry(sender);
+            registers.HighLightBits(Convert.ToByte(entry.GetAttribute("Register"), 16),
+                                    byte.Parse(entry.GetAttribute("Bit")),
+                                    byte.Parse(entry.GetAttribute("Width")),
+                                    on);
+        }
+
+        // The second entry makes every register and bit writable; the first restores the map's flags
+        private void comboBox_All_Registers_RW_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            bool allWritable = (comboBox_All_Registers_RW.SelectedIndex == 1);
+
+            for (int register = 0; register < 256; register++)
+            {
+                registers.SetRegWriteEnabled((byte)register, allWritable || WriteFlags[register].Reg);
+
+                for (byte bit = 0; bit < 8; bit++)
+                {
+                    registers.SetBitWriteEnabled((byte)register, bit, allWritable || WriteFlags[register].Bit[bit]);
+                }
+            }
         }
     }
 }

@@ -35,6 +35,40 @@ namespace EVTARIX.obvoDex.EVM
 
         private U2A u2a = new U2A();
 
+        // This build is the customer's: it shows the warning and hides the developer's list
+        private bool CustomerVersion = true;
+
+        // The application message (WM_APP range) that tells of the adapter plugged or unplugged
+        private const int CONNECT_MSG_NUMBER = 0x8000 + 1;
+
+        private uint hWnd;
+
+        // 7-bit I2C address of the chip
+        private byte I2C_Address;
+
+        private bool AutoWrite;
+
+        private bool ReadOrWriteInProgress;
+
+        private byte LastRegisterRead;
+
+        // What auto-read repeats
+        private enum LastReadOperation
+        {
+            None,
+            OneRead,
+            ReadAll,
+            ReadShown
+        }
+
+        private LastReadOperation _LastReadOperation = LastReadOperation.None;
+
+        // The register map's write flags, kept for "All R/W" to restore
+        private Write_Flags[] WriteFlags;
+
+        // The control map: each control's register, first bit and width
+        private XmlDocument ControlsMapXML;
+
         public Form1()
         {
             InitializeComponent();
@@ -848,5 +882,21 @@ namespace EVTARIX.obvoDex.EVM
         }
 
         #endregion
+    }
+
+    // The register map's write flags of one register
+    public class Write_Flags
+    {
+        public bool Reg;
+        public bool[] Bit = new bool[8];
+    }
+
+    // A block of grid rows: NBlocks ranges StartAddress[j]..EndAddress[j]
+    public class RegisterBlock
+    {
+        public bool Enabled;
+        public byte[] StartAddress = new byte[8];
+        public byte[] EndAddress = new byte[8];
+        public int NBlocks;
     }
 }
