@@ -248,7 +248,7 @@ namespace EVTARIX.obvoDex.EVM
             }
             catch { }
 
-            if (toolStripStatusLabel7.Text.Contains("USB Bridge Connected"))
+            if (toolStripStatusLabel7.Text.Contains("USB2ANY Detected"))
             {
                 toolStripStatusLabel2.Text = "I2C: 100kHz";
             }
@@ -288,9 +288,9 @@ namespace EVTARIX.obvoDex.EVM
                         FromGridToHardware(ref registers, obj.RegisterNumber, obj.RegisterNumber);
 
                     break;
-                // A one-bit change does not refresh the controls here, unlike the 8-bit case
-                // below.
                 case WhatHappened.W1:// 1 bit change
+                    UpdateControls(obj.RegisterNumber, registers.GetRegValue(obj.RegisterNumber, false));
+
                     if (AutoWrite)
                         FromGridToHardware(ref registers, obj.RegisterNumber, obj.RegisterNumber);
                     break;
@@ -342,11 +342,10 @@ namespace EVTARIX.obvoDex.EVM
                                   (ushort)(LastRegister - FirstRegister + 1), 
                                   temp);
 
-            // The log shows the grid values read with the write flag false, which can differ from
-            // what was sent above.
+            // The log shows the bytes sent above.
             for (Register = FirstRegister; Register <= LastRegister; Register++)
             {
-                I2C_UpdateActivityMonitor('W', I2C_Address, Register, _Registers.GetRegValue(Register, false));
+                I2C_UpdateActivityMonitor('W', I2C_Address, Register, temp[Register - FirstRegister]);
             }
         }
 
@@ -386,8 +385,9 @@ namespace EVTARIX.obvoDex.EVM
 
         private void button_WriteShownRegisters_Click(object sender, EventArgs e)
         {
-            // Unlike the other three buttons, this one does not check ReadOrWriteInProgress before
-            // starting, so it runs even while another transfer is flagged.
+            if (ReadOrWriteInProgress)
+                return;
+
             ReadOrWriteInProgress = true;
 
             this.Cursor = Cursors.WaitCursor;
@@ -621,7 +621,7 @@ namespace EVTARIX.obvoDex.EVM
         private void button_LoadRegisters_Click(object sender, EventArgs e)
         {
             openFileDialog1.Filter = "txt files (*.txt)|*.txt|All files (*.*)|*.*";
-            openFileDialog1.Title = "Save Registers";
+            openFileDialog1.Title = "Load Registers";
             openFileDialog1.RestoreDirectory = true;
 
             openFileDialog1.InitialDirectory = Path.GetDirectoryName(Application.ExecutablePath);
