@@ -247,6 +247,16 @@ namespace EVTARIX.obvoDex.EVM
             return ColBit7 + 7 - bit;
         }
 
+        private static bool IsBitCell(DataGridViewCellEventArgs e)
+        {
+            return e.RowIndex >= 0 && e.ColumnIndex >= ColBit7 && e.ColumnIndex < ColWrite;
+        }
+
+        private static byte BitOfColumn(int column)
+        {
+            return (byte)(ColBit7 + 7 - column);
+        }
+
         private bool BitWritable(int address, int bit)
         {
             return RegWriteEnabled[address] && BitWriteEnabled[address, bit];
@@ -312,9 +322,9 @@ namespace EVTARIX.obvoDex.EVM
 
             byte address = (byte)e.RowIndex;
 
-            if (e.ColumnIndex >= ColBit7 && e.ColumnIndex < ColWrite)
+            if (IsBitCell(e))
             {
-                byte bit = (byte)(ColBit7 + 7 - e.ColumnIndex);
+                byte bit = BitOfColumn(e.ColumnIndex);
                 if (BitWritable(address, bit))
                 {
                     RegValue[address] ^= (byte)(1 << bit);
@@ -334,14 +344,14 @@ namespace EVTARIX.obvoDex.EVM
 
         private void dataGridView_Registers_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex >= 0 && e.ColumnIndex >= ColBit7 && e.ColumnIndex < ColWrite)
-                RaiseNotify(WhatHappened.HighLight, (byte)e.RowIndex, (byte)(ColBit7 + 7 - e.ColumnIndex));
+            if (IsBitCell(e))
+                RaiseNotify(WhatHappened.HighLight, (byte)e.RowIndex, BitOfColumn(e.ColumnIndex));
         }
 
         private void dataGridView_Registers_CellMouseLeave(object sender, DataGridViewCellEventArgs e)
         {
-            if (e.RowIndex >= 0 && e.ColumnIndex >= ColBit7 && e.ColumnIndex < ColWrite)
-                RaiseNotify(WhatHappened.DarkLight, (byte)e.RowIndex, (byte)(ColBit7 + 7 - e.ColumnIndex));
+            if (IsBitCell(e))
+                RaiseNotify(WhatHappened.DarkLight, (byte)e.RowIndex, BitOfColumn(e.ColumnIndex));
         }
 
         #endregion

@@ -34,6 +34,10 @@ namespace EVTARIX.obvoDex.EVM
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;
             this.MinimizeBox = false;
+            // It opens before the main window: it stays above it, at the bottom of the screen
+            this.TopMost = true;
+            this.StartPosition = FormStartPosition.Manual;
+            this.Location = new Point(Screen.PrimaryScreen.WorkingArea.Left, Screen.PrimaryScreen.WorkingArea.Bottom - this.Height);
 
             pictureBox_Icon.Location = new Point(12, 12);
             pictureBox_Icon.Size = new Size(32, 32);
