@@ -502,7 +502,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label1.Text = "Wait time (us)";
             this.comboBox_FET1_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET1_WaitTime.Name = "comboBox_FET1_WaitTime";
-            this.comboBox_FET1_WaitTime.Width = 90;
             this.checkBox_FET1_PowerGood.AutoSize = true;
             this.checkBox_FET1_PowerGood.Name = "checkBox_FET1_PowerGood";
             this.checkBox_FET1_PowerGood.Text = "Power good";
@@ -537,7 +536,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label2.Text = "Wait time (us)";
             this.comboBox_FET2_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET2_WaitTime.Name = "comboBox_FET2_WaitTime";
-            this.comboBox_FET2_WaitTime.Width = 90;
             this.checkBox_FET2_PowerGood.AutoSize = true;
             this.checkBox_FET2_PowerGood.Name = "checkBox_FET2_PowerGood";
             this.checkBox_FET2_PowerGood.Text = "Power good";
@@ -572,7 +570,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label3.Text = "Wait time (us)";
             this.comboBox_FET3_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET3_WaitTime.Name = "comboBox_FET3_WaitTime";
-            this.comboBox_FET3_WaitTime.Width = 90;
             this.checkBox_FET3_PowerGood.AutoSize = true;
             this.checkBox_FET3_PowerGood.Name = "checkBox_FET3_PowerGood";
             this.checkBox_FET3_PowerGood.Text = "Power good";
@@ -607,7 +604,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label4.Text = "Wait time (us)";
             this.comboBox_FET4_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET4_WaitTime.Name = "comboBox_FET4_WaitTime";
-            this.comboBox_FET4_WaitTime.Width = 90;
             this.checkBox_FET4_PowerGood.AutoSize = true;
             this.checkBox_FET4_PowerGood.Name = "checkBox_FET4_PowerGood";
             this.checkBox_FET4_PowerGood.Text = "Power good";
@@ -642,7 +638,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label5.Text = "Wait time (us)";
             this.comboBox_FET5_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET5_WaitTime.Name = "comboBox_FET5_WaitTime";
-            this.comboBox_FET5_WaitTime.Width = 90;
             this.checkBox_FET5_PowerGood.AutoSize = true;
             this.checkBox_FET5_PowerGood.Name = "checkBox_FET5_PowerGood";
             this.checkBox_FET5_PowerGood.Text = "Power good";
@@ -677,7 +672,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label6.Text = "Wait time (us)";
             this.comboBox_FET6_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET6_WaitTime.Name = "comboBox_FET6_WaitTime";
-            this.comboBox_FET6_WaitTime.Width = 90;
             this.checkBox_FET6_PowerGood.AutoSize = true;
             this.checkBox_FET6_PowerGood.Name = "checkBox_FET6_PowerGood";
             this.checkBox_FET6_PowerGood.Text = "Power good";
@@ -712,7 +706,6 @@ namespace EVTARIX.obvoDex.EVM
             this.label7.Text = "Wait time (us)";
             this.comboBox_FET7_WaitTime.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_FET7_WaitTime.Name = "comboBox_FET7_WaitTime";
-            this.comboBox_FET7_WaitTime.Width = 90;
             this.checkBox_FET7_PowerGood.AutoSize = true;
             this.checkBox_FET7_PowerGood.Name = "checkBox_FET7_PowerGood";
             this.checkBox_FET7_PowerGood.Text = "Power good";
@@ -761,27 +754,22 @@ namespace EVTARIX.obvoDex.EVM
             this.label8.Text = "Fast charge safety timer";
             this.comboBox_Charger_FastCharSafTimer.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_Charger_FastCharSafTimer.Name = "comboBox_Charger_FastCharSafTimer";
-            this.comboBox_Charger_FastCharSafTimer.Width = 100;
             this.label9.AutoSize = true;
             this.label9.Text = "Max battery discharge current";
             this.comboBox_Charger_MaxBattDisCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_Charger_MaxBattDisCurr.Name = "comboBox_Charger_MaxBattDisCurr";
-            this.comboBox_Charger_MaxBattDisCurr.Width = 100;
             this.label10.AutoSize = true;
             this.label10.Text = "Max adapter current";
             this.comboBox_Charger_MaxAdapCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_Charger_MaxAdapCurr.Name = "comboBox_Charger_MaxAdapCurr";
-            this.comboBox_Charger_MaxAdapCurr.Width = 100;
             this.label11.AutoSize = true;
             this.label11.Text = "Charger timer voltage";
             this.comboBox_Charger_ChargerTmerVolt.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_Charger_ChargerTmerVolt.Name = "comboBox_Charger_ChargerTmerVolt";
-            this.comboBox_Charger_ChargerTmerVolt.Width = 100;
             this.label12.AutoSize = true;
             this.label12.Text = "Max fast charge current";
             this.comboBox_Charger_Max_FastCharCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_Charger_Max_FastCharCurr.Name = "comboBox_Charger_Max_FastCharCurr";
-            this.comboBox_Charger_Max_FastCharCurr.Width = 100;
             this.flowLayoutPanel14.AutoSize = true;
             this.flowLayoutPanel14.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel14.Controls.AddRange(new Control[] {
@@ -800,17 +788,14 @@ namespace EVTARIX.obvoDex.EVM
             this.label13.Text = "Temperature threshold";
             this.comboBox_T1_TempThresh.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T1_TempThresh.Name = "comboBox_T1_TempThresh";
-            this.comboBox_T1_TempThresh.Width = 100;
             this.label14.AutoSize = true;
             this.label14.Text = "Charge termination voltage";
             this.comboBox_T1_ChargeTermVolt.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T1_ChargeTermVolt.Name = "comboBox_T1_ChargeTermVolt";
-            this.comboBox_T1_ChargeTermVolt.Width = 100;
             this.label15.AutoSize = true;
             this.label15.Text = "Max fast charge current";
             this.comboBox_T1_MaxFastChrgCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T1_MaxFastChrgCurr.Name = "comboBox_T1_MaxFastChrgCurr";
-            this.comboBox_T1_MaxFastChrgCurr.Width = 100;
             this.flowLayoutPanel15.AutoSize = true;
             this.flowLayoutPanel15.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel15.Controls.AddRange(new Control[] {
@@ -826,17 +811,14 @@ namespace EVTARIX.obvoDex.EVM
             this.label16.Text = "Temperature threshold";
             this.comboBox_T2_TempThresh.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T2_TempThresh.Name = "comboBox_T2_TempThresh";
-            this.comboBox_T2_TempThresh.Width = 100;
             this.label17.AutoSize = true;
             this.label17.Text = "Charge termination voltage";
             this.comboBox_T2_ChargeTermVolt.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T2_ChargeTermVolt.Name = "comboBox_T2_ChargeTermVolt";
-            this.comboBox_T2_ChargeTermVolt.Width = 100;
             this.label18.AutoSize = true;
             this.label18.Text = "Max fast charge current";
             this.comboBox_T2_MaxFastChrgCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T2_MaxFastChrgCurr.Name = "comboBox_T2_MaxFastChrgCurr";
-            this.comboBox_T2_MaxFastChrgCurr.Width = 100;
             this.flowLayoutPanel16.AutoSize = true;
             this.flowLayoutPanel16.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel16.Controls.AddRange(new Control[] {
@@ -852,17 +834,14 @@ namespace EVTARIX.obvoDex.EVM
             this.label19.Text = "Temperature threshold";
             this.comboBox_T3_TempThresh.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T3_TempThresh.Name = "comboBox_T3_TempThresh";
-            this.comboBox_T3_TempThresh.Width = 100;
             this.label20.AutoSize = true;
             this.label20.Text = "Charge termination voltage";
             this.comboBox_T3_ChargeTermVolt.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T3_ChargeTermVolt.Name = "comboBox_T3_ChargeTermVolt";
-            this.comboBox_T3_ChargeTermVolt.Width = 100;
             this.label21.AutoSize = true;
             this.label21.Text = "Max fast charge current";
             this.comboBox_T3_MaxFastChrgCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T3_MaxFastChrgCurr.Name = "comboBox_T3_MaxFastChrgCurr";
-            this.comboBox_T3_MaxFastChrgCurr.Width = 100;
             this.flowLayoutPanel17.AutoSize = true;
             this.flowLayoutPanel17.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel17.Controls.AddRange(new Control[] {
@@ -878,17 +857,14 @@ namespace EVTARIX.obvoDex.EVM
             this.label22.Text = "Temperature threshold";
             this.comboBox_T4_TempThresh.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T4_TempThresh.Name = "comboBox_T4_TempThresh";
-            this.comboBox_T4_TempThresh.Width = 100;
             this.label23.AutoSize = true;
             this.label23.Text = "Charge termination voltage";
             this.comboBox_T4_ChargeTermVolt.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T4_ChargeTermVolt.Name = "comboBox_T4_ChargeTermVolt";
-            this.comboBox_T4_ChargeTermVolt.Width = 100;
             this.label24.AutoSize = true;
             this.label24.Text = "Max fast charge current";
             this.comboBox_T4_MaxFastChrgCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T4_MaxFastChrgCurr.Name = "comboBox_T4_MaxFastChrgCurr";
-            this.comboBox_T4_MaxFastChrgCurr.Width = 100;
             this.flowLayoutPanel18.AutoSize = true;
             this.flowLayoutPanel18.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel18.Controls.AddRange(new Control[] {
@@ -904,12 +880,10 @@ namespace EVTARIX.obvoDex.EVM
             this.label25.Text = "Charge termination voltage";
             this.comboBox_T5_ChargeTermVolt.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T5_ChargeTermVolt.Name = "comboBox_T5_ChargeTermVolt";
-            this.comboBox_T5_ChargeTermVolt.Width = 100;
             this.label26.AutoSize = true;
             this.label26.Text = "Max fast charge current";
             this.comboBox_T5_MaxFastChrgCurr.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_T5_MaxFastChrgCurr.Name = "comboBox_T5_MaxFastChrgCurr";
-            this.comboBox_T5_MaxFastChrgCurr.Width = 100;
             this.flowLayoutPanel19.AutoSize = true;
             this.flowLayoutPanel19.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel19.Controls.AddRange(new Control[] {
@@ -924,17 +898,14 @@ namespace EVTARIX.obvoDex.EVM
             this.label27.Text = "TS1 zone";
             this.comboBox_TS1_Zone.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_TS1_Zone.Name = "comboBox_TS1_Zone";
-            this.comboBox_TS1_Zone.Width = 100;
             this.label28.AutoSize = true;
             this.label28.Text = "TS2 zone";
             this.comboBox_TS2_Zone.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_TS2_Zone.Name = "comboBox_TS2_Zone";
-            this.comboBox_TS2_Zone.Width = 100;
             this.label29.AutoSize = true;
             this.label29.Text = "Interrupt state";
             this.comboBox_IntState.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_IntState.Name = "comboBox_IntState";
-            this.comboBox_IntState.Width = 100;
             this.flowLayoutPanel20.AutoSize = true;
             this.flowLayoutPanel20.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             this.flowLayoutPanel20.Controls.AddRange(new Control[] {
@@ -1105,22 +1076,18 @@ namespace EVTARIX.obvoDex.EVM
             this.label30.Text = "ADC input";
             this.comboBox_ADC_MUX.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_ADC_MUX.Name = "comboBox_ADC_MUX";
-            this.comboBox_ADC_MUX.Width = 100;
             this.label31.AutoSize = true;
             this.label31.Text = "Conversion status";
             this.comboBox_ADC_ConvStatus.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_ADC_ConvStatus.Name = "comboBox_ADC_ConvStatus";
-            this.comboBox_ADC_ConvStatus.Width = 100;
             this.label32.AutoSize = true;
             this.label32.Text = "Result high";
             this.comboBox_ADC_ConvResultHigh.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_ADC_ConvResultHigh.Name = "comboBox_ADC_ConvResultHigh";
-            this.comboBox_ADC_ConvResultHigh.Width = 100;
             this.label33.AutoSize = true;
             this.label33.Text = "Result low";
             this.comboBox_ADC_ConvResultLow.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_ADC_ConvResultLow.Name = "comboBox_ADC_ConvResultLow";
-            this.comboBox_ADC_ConvResultLow.Width = 100;
             this.checkBox_ADC_EnRefVol.AutoSize = true;
             this.checkBox_ADC_EnRefVol.Name = "checkBox_ADC_EnRefVol";
             this.checkBox_ADC_EnRefVol.Text = "Enable reference voltage";
