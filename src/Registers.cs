@@ -239,6 +239,7 @@ namespace EVTARIX.obvoDex.EVM
             for (int bit = firstBit; bit < firstBit + width; bit++)
             {
                 dataGridView_Registers.Rows[address].Cells[BitColumn(bit)].Style.BackColor = on ? ColorHighLight : BitColor(address, bit);
+                dataGridView_Registers.InvalidateCell(BitColumn(bit), address);
             }
         }
 
