@@ -359,6 +359,7 @@ namespace EVTARIX.obvoDex.EVM
             this.comboBox_AutoRead.Size = new Size(60, 25);
             this.comboBox_AutoRead.SelectedIndexChanged += new System.EventHandler(this.comboBox_AutoRead_SelectedIndexChanged);
             this.comboBox_AutoRead.Click += new System.EventHandler(this.comboBox_AutoRead_Click);
+            this.comboBox_AutoRead.DropDownClosed += new System.EventHandler(this.comboBox_AutoRead_DropDownClosed);
             this.toolStripLabel4.Name = "toolStripLabel4";
             this.toolStripLabel4.Text = "Auto Write";
             this.comboBox_AutoWrite.DropDownStyle = ComboBoxStyle.DropDownList;

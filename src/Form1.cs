@@ -545,6 +545,12 @@ namespace EVTARIX.obvoDex.EVM
             // SelectedIndexChanged, except for Off.
             timerAutoRead.Enabled = false;
         }
+
+        private void comboBox_AutoRead_DropDownClosed(object sender, EventArgs e)
+        {
+            // Closing the drop-down with no new choice resumes polling, unless Off is shown.
+            timerAutoRead.Enabled = comboBox_AutoRead.SelectedIndex >= 1;
+        }
         
         // Save/Load registers to a text file
 
