@@ -799,7 +799,7 @@ namespace EVTARIX.obvoDex.EVM
         {
             bool allWritable = (comboBox_All_Registers_RW.SelectedIndex == 1);
 
-            for (int register = 0; register < 256; register++)
+            for (int register = 0; register < WriteFlags.Length; register++)
             {
                 registers.SetRegWriteEnabled((byte)register, allWritable || WriteFlags[register].Reg);
 

@@ -22,10 +22,6 @@ namespace EVTARIX.obvoDex.EVM
 
         private Color TrackBarSavedBackColor = SystemColors.Control;
 
-        private int Temp1 = -1;
-
-        private int Temp2 = -1;
-
         // This is hardcoded for now but could be added as a UI later
         private byte IntAddrBytes = 1;
         // This is hardcoded for now but could be added as a UI later
@@ -178,7 +174,7 @@ namespace EVTARIX.obvoDex.EVM
             // fills it.
             WriteFlags = new Write_Flags[256];
 
-            for (int i = 0; i < 256; i++)
+            for (int i = 0; i < WriteFlags.Length; i++)
             {
                 WriteFlags[i] = new Write_Flags();
             }
@@ -336,9 +332,9 @@ namespace EVTARIX.obvoDex.EVM
             }
 
             // Write to I2C
-            u2a.I2C_InternalWrite((ushort)I2C_Address, 
-                                  (uint)FirstRegister, 
-                                  (byte)1, 
+            u2a.I2C_InternalWrite(I2C_Address, 
+                                  FirstRegister, 
+                                  IntAddrBytes, 
                                   (ushort)(LastRegister - FirstRegister + 1), 
                                   temp);
 
@@ -360,9 +356,9 @@ namespace EVTARIX.obvoDex.EVM
             byte[] temp = new byte[64];
 
             // Read
-            u2a.I2C_InternalRead((ushort)I2C_Address, 
-                                 (uint)FirstRegister, 
-                                 (byte)1, 
+            u2a.I2C_InternalRead(I2C_Address, 
+                                 FirstRegister, 
+                                 IntAddrBytes, 
                                  (ushort)(LastRegister - FirstRegister + 1), 
                                  temp);
 
@@ -860,7 +856,7 @@ namespace EVTARIX.obvoDex.EVM
             }
 
             // Disable all register spaces
-            for (int i = 0; i < 13; i++) // clear all banks
+            for (int i = 0; i < RegBlock.Length; i++) // clear all banks
             {
                 RegBlock[i].Enabled = false;
             }
