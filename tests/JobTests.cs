@@ -19,7 +19,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job01_Start_ShowsTheMapsRowsAndSettingsAndReadsTheChipOnce()
+        public void Start_ShowsTheMapsRowsAndSettingsAndReadsTheChipOnce()
         {
             Gui.ChipWrite(0x0C, 0x05);
             using (Gui gui = new Gui())
@@ -45,7 +45,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job02_CustomerWarning_ShowsTheThreeLinesWithBoldWords()
+        public void CustomerWarning_ShowsTheThreeLinesWithBoldWords()
         {
             using (Gui gui = new Gui())
             {
@@ -66,7 +66,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job03_AdapterUnpluggedAndPlugged_ClosesAndConnects()
+        public void AdapterUnpluggedAndPlugged_ClosesAndConnects()
         {
             using (Gui gui = new Gui())
             {
@@ -86,7 +86,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job04_ControlChange_SetsItsBitsAndWritesOnlyWithAutoWrite()
+        public void ControlChange_SetsItsBitsAndWritesOnlyWithAutoWrite()
         {
             Gui.ChipWrite(0x0D, 0x00);
             Gui.ChipWrite(0x11, 0x00);
@@ -107,7 +107,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job05_ReadShownAndReadAll_TakeTheChipsValuesWithoutWritingBack()
+        public void ReadShownAndReadAll_TakeTheChipsValuesWithoutWritingBack()
         {
             using (Gui gui = new Gui())
             {
@@ -133,7 +133,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job06_WriteShownAndWriteAll_SendTheGridWithWriteDisabledBitsAsZero()
+        public void WriteShownAndWriteAll_SendTheGridWithWriteDisabledBitsAsZero()
         {
             Gui.ChipWrite(0x0C, 0x00, 0x00, 0x00, 0x00);
             using (Gui gui = new Gui())
@@ -159,7 +159,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job06_WriteShown_WaitsForATransferInProgress()
+        public void WriteShown_WaitsForATransferInProgress()
         {
             Gui.ChipWrite(0x0C, 0x00);
             using (Gui gui = new Gui())
@@ -176,7 +176,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job07_GridValueEdit_StoresAHexByteAndRefusesOtherText()
+        public void GridValueEdit_StoresAHexByteAndRefusesOtherText()
         {
             Gui.ChipWrite(0x0C, 0x00);
             using (Gui gui = new Gui())
@@ -201,7 +201,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job08_GridBitClick_TogglesAWritableBitAndItsControl()
+        public void GridBitClick_TogglesAWritableBitAndItsControl()
         {
             Gui.ChipWrite(0x0E, 0x00);
             using (Gui gui = new Gui())
@@ -219,7 +219,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job09_GridWAndRButtons_WriteAndReadOneRegister()
+        public void GridWAndRButtons_WriteAndReadOneRegister()
         {
             using (Gui gui = new Gui())
             {
@@ -243,7 +243,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job10_AutoRead_SetsTheTimerAndRepeatsTheLastRead()
+        public void AutoRead_SetsTheTimerAndRepeatsTheLastRead()
         {
             using (Gui gui = new Gui())
             {
@@ -269,7 +269,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job11_AutoWrite_DecidesWhetherAGridEditReachesTheChip()
+        public void AutoWrite_DecidesWhetherAGridEditReachesTheChip()
         {
             Gui.ChipWrite(0x0C, 0x00);
             using (Gui gui = new Gui())
@@ -289,7 +289,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job12_I2CAddress_SendsTheFollowingTransfersThere()
+        public void I2CAddress_SendsTheFollowingTransfersThere()
         {
             using (Gui gui = new Gui())
             {
@@ -302,7 +302,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job13_ActivityLog_KeepsTwoHundredEntriesAndRestartsAfterClear()
+        public void ActivityLog_KeepsTwoHundredEntriesAndRestartsAfterClear()
         {
             using (Gui gui = new Gui())
             {
@@ -322,7 +322,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job14_SaveShownAndSaveAll_WriteOneLinePerRegister()
+        public void SaveShownAndSaveAll_WriteOneLinePerRegister()
         {
             string shownFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
             string allFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".txt");
@@ -345,7 +345,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job15_Load_SetsEachValidLineAndSkipsTheRest()
+        public void Load_SetsEachValidLineAndSkipsTheRest()
         {
             Gui.ChipWrite(0x0C, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00);
             string file = Path.GetTempFileName();
@@ -362,7 +362,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job16_AllRegistersRW_MakesEveryBitWritableAndTheFirstEntryRestoresTheMap()
+        public void AllRegistersRW_MakesEveryBitWritableAndTheFirstEntryRestoresTheMap()
         {
             using (Gui gui = new Gui())
             {
@@ -382,7 +382,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job17_Hover_HighlightsTheControlOfABitAndTheBitsOfAControl()
+        public void Hover_HighlightsTheControlOfABitAndTheBitsOfAControl()
         {
             using (Gui gui = new Gui())
             {
@@ -402,7 +402,7 @@ namespace EVTARIX.obvoDex.EVM.Tests
         }
 
         [Fact]
-        public void Job18_WindowResize_TheGridsHeightFollows()
+        public void WindowResize_TheGridsHeightFollows()
         {
             using (Gui gui = new Gui())
             {
